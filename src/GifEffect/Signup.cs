@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using Viscomsoft.Silverlight.ImageEffect;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using System.Windows;
 

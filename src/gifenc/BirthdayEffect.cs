@@ -2,16 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Animation;
-using System.Windows.Automation;
 using System.Windows.Media.Imaging;
-using System.Windows.Controls.Data.Input;
-using System.Windows.Media.Imaging.Extra;
 using System.Windows.Resources;
 
 namespace gifenc
