@@ -64,9 +64,9 @@ namespace System.Windows.Hosting
             string arg = parts.Length > 1 ? parts[1] : "";
             string rest = parts.Length > 2 ? parts[2] : "";
             UIElement target = parts[0] == "wait" || parts[0] == "snap" ? null : Find(arg);
-            if (parts[0] != "wait" && parts[0] != "snap" && target == null)
+            if (parts[0] != "wait" && parts[0] != "snap" && !IsShown(target))
             {
-                Console.Error.WriteLine("host: no element named '" + arg + "'");
+                Console.Error.WriteLine("host: no element named '" + arg + "' is shown");
                 return;
             }
             switch (parts[0])
@@ -117,6 +117,18 @@ namespace System.Windows.Hosting
             }
             FrameworkElement page = _app.RootVisual as FrameworkElement;
             return page == null ? null : page.FindName(name) as UIElement;
+        }
+
+        private static bool IsShown(UIElement element)
+        {
+            for (UIElement e = element; e != null; e = e.VisualParent)
+            {
+                if (e.Visibility == Visibility.Collapsed)
+                {
+                    return false;
+                }
+            }
+            return element != null;
         }
 
         /// <summary>

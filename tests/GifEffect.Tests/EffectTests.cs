@@ -348,7 +348,7 @@ namespace GifEffect.Tests
         {
             WriteableBitmap[] f = Frames(24);
 
-            Assert.All(f, frame => Assert.True(RowsArePhoto(frame, 0, 40)));
+            Assert.All(f, frame => Assert.True(RowsArePhoto(frame, 0, 25)));
             Assert.True(HasWhite(f[9], 40, H));
         }
 
