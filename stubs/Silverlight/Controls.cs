@@ -122,7 +122,7 @@ namespace System.Windows.Controls
         {
             if (Click != null)
             {
-                Click(this, new RoutedEventArgs { OriginalSource = this });
+                Click(this, new RoutedEventArgs());
             }
         }
     }
@@ -191,7 +191,7 @@ namespace System.Windows.Controls
                 _selectedIndex = value;
                 if (SelectionChanged != null)
                 {
-                    SelectionChanged(this, new SelectionChangedEventArgs { OriginalSource = this });
+                    SelectionChanged(this, new SelectionChangedEventArgs());
                 }
             }
         }

@@ -90,7 +90,6 @@ namespace System.Windows
 
     public class RoutedEventArgs : EventArgs
     {
-        public object OriginalSource { get; internal set; }
     }
 
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
@@ -98,7 +97,6 @@ namespace System.Windows
     public class SizeChangedEventArgs : RoutedEventArgs
     {
         public Size NewSize { get; internal set; }
-        public Size PreviousSize { get; internal set; }
     }
 
     public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);
@@ -132,7 +130,7 @@ namespace System.Windows
         {
             if (MouseEnter != null)
             {
-                MouseEnter(this, new MouseEventArgs { OriginalSource = this });
+                MouseEnter(this, new MouseEventArgs());
             }
         }
 
@@ -141,7 +139,7 @@ namespace System.Windows
         /// </summary>
         internal void RaiseMouseLeftButtonUp()
         {
-            MouseButtonEventArgs args = new MouseButtonEventArgs { OriginalSource = this };
+            MouseButtonEventArgs args = new MouseButtonEventArgs();
             for (UIElement e = this; e != null && !args.Handled; e = e.VisualParent)
             {
                 if (e.MouseLeftButtonUp != null)
@@ -164,11 +162,11 @@ namespace System.Windows
             _focused = this;
             if (old != null && old.LostFocus != null)
             {
-                old.LostFocus(old, new RoutedEventArgs { OriginalSource = old });
+                old.LostFocus(old, new RoutedEventArgs());
             }
             if (GotFocus != null)
             {
-                GotFocus(this, new RoutedEventArgs { OriginalSource = this });
+                GotFocus(this, new RoutedEventArgs());
             }
             return true;
         }

@@ -1,7 +1,6 @@
 // Stand-in of the Silverlight runtime (System.Windows.Media): colours, brushes, transforms,
 // geometries and effects, only the members that GifEffect uses. Not Silverlight's code.
 using System.Collections.Generic;
-using System.Windows.Markup;
 using System.Windows.Media;
 
 namespace System.Windows.Media
@@ -55,7 +54,6 @@ namespace System.Windows.Media
     {
     }
 
-    [ContentProperty("GradientStops")]
     public class LinearGradientBrush : Brush
     {
         public LinearGradientBrush()
@@ -73,8 +71,7 @@ namespace System.Windows.Media
     {
         None,
         Fill,
-        Uniform,
-        UniformToFill
+        Uniform
     }
 
     public abstract class ImageSource : DependencyObject
@@ -199,7 +196,6 @@ namespace System.Windows.Media
     {
     }
 
-    [ContentProperty("Children")]
     public class TransformGroup : Transform
     {
         public TransformGroup()
@@ -281,7 +277,6 @@ namespace System.Windows.Media
     {
     }
 
-    [ContentProperty("Segments")]
     public class PathFigure : DependencyObject
     {
         public PathFigure()
@@ -298,7 +293,6 @@ namespace System.Windows.Media
     {
     }
 
-    [ContentProperty("Figures")]
     public class PathGeometry : Geometry
     {
         public PathGeometry()

@@ -184,7 +184,7 @@ namespace System.Windows
             }
             else if (image.Stretch != Stretch.Fill)
             {
-                sx = sy = image.Stretch == Stretch.Uniform ? Math.Min(sx, sy) : Math.Max(sx, sy);
+                sx = sy = Math.Min(sx, sy);
                 ox = (size.Width - source.PixelWidth * sx) / 2;
                 oy = (size.Height - source.PixelHeight * sy) / 2;
             }
