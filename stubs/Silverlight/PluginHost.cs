@@ -63,8 +63,9 @@ namespace System.Windows.Hosting
             string[] parts = line.Split(new[] { ' ' }, 3);
             string arg = parts.Length > 1 ? parts[1] : "";
             string rest = parts.Length > 2 ? parts[2] : "";
-            UIElement target = parts[0] == "wait" || parts[0] == "snap" ? null : Find(arg);
-            if (parts[0] != "wait" && parts[0] != "snap" && !IsShown(target))
+            bool onElement = parts[0] != "wait" && parts[0] != "snap";
+            UIElement target = onElement ? Find(arg) : null;
+            if (onElement && !IsShown(target))
             {
                 Console.Error.WriteLine("host: no element named '" + arg + "' is shown");
                 return;

@@ -66,6 +66,14 @@ namespace GifEffect.Tests
             }
         }
 
+        /// <summary>
+        /// The app's string of that resource name, in the UI culture it runs in.
+        /// </summary>
+        private static string Text(AppRun run, string name)
+        {
+            return (string)typeof(GifEffect.Resources.Strings).GetProperty(name).GetValue(run.App.strbinding);
+        }
+
         private static Login Dialog()
         {
             return AppRun.Window<Login>();
@@ -85,7 +93,7 @@ namespace GifEffect.Tests
         {
             AppRun run = AppRun.Start(OpenDialog + Fields(user, pass, email) + "click btnSignUp\n");
 
-            string text = (string)typeof(GifEffect.Resources.Strings).GetProperty(message).GetValue(run.App.strbinding);
+            string text = Text(run, message);
             Assert.Contains(text, run.Out);
             Assert.Null(AppRun.ReadStore("Data.txt"));
             Assert.Equal(Visibility.Collapsed, Part<StackPanel>("StackMessageBox").Visibility);
@@ -133,7 +141,7 @@ namespace GifEffect.Tests
             AppRun run = AppRun.Start(OpenDialog
                 + Fields(sameName ? user : other, "pw", (sameEmail ? user : other) + "@mail.example") + "click btnSignUp\n");
 
-            string text = (string)typeof(GifEffect.Resources.Strings).GetProperty(message).GetValue(run.App.strbinding);
+            string text = Text(run, message);
             Assert.Equal(text, Part<TextBox>("MessageBoxEx").Text);
             Assert.False(run.App.App_LoginState);
             Assert.Null(AppRun.ReadStore("Data.txt"));
@@ -148,7 +156,7 @@ namespace GifEffect.Tests
 
             AppRun run = AppRun.Start(OpenDialog + Fields(user, pass) + "click OKButton\n");
 
-            string text = (string)typeof(GifEffect.Resources.Strings).GetProperty(message).GetValue(run.App.strbinding);
+            string text = Text(run, message);
             Assert.Contains(text, run.Out);
             Assert.NotNull(Dialog());
         }
