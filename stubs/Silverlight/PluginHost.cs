@@ -1,6 +1,8 @@
 // Stand-in of the Silverlight plug-in: it raises the application's Startup on one UI thread, then
 // reads commands, one a line, until the input ends or "quit":
-//   click NAME | type NAME TEXT | select NAME INDEX | wait SECONDS | snap FILE.png | quit
+//   click NAME | type NAME TEXT | select NAME INDEX | wait SECONDS | snap FILE.png | print [NAME] | quit
+// "print NAME" writes a TextBox's text or a button's or label's content; "print" alone writes each
+// open child window's class and title, newest first.
 // NAME is an x:Name in the page or in an open child window, newest first. Not Silverlight's code.
 using System.Globalization;
 using System.IO;
@@ -63,7 +65,7 @@ namespace System.Windows.Hosting
             string[] parts = line.Split(new[] { ' ' }, 3);
             string arg = parts.Length > 1 ? parts[1] : "";
             string rest = parts.Length > 2 ? parts[2] : "";
-            bool onElement = parts[0] != "wait" && parts[0] != "snap";
+            bool onElement = parts[0] != "wait" && parts[0] != "snap" && (parts[0] != "print" || arg.Length > 0);
             UIElement target = onElement ? Find(arg) : null;
             if (onElement && !IsShown(target))
             {
@@ -100,9 +102,34 @@ namespace System.Windows.Hosting
                 case "snap":
                     Snap(arg);
                     break;
+                case "print":
+                    Print(target);
+                    break;
                 default:
                     Console.Error.WriteLine("host: unknown command '" + parts[0] + "'");
                     break;
+            }
+        }
+
+        /// <summary>
+        /// Writes the element's text, or without one, each open child window's class and title.
+        /// </summary>
+        private static void Print(UIElement target)
+        {
+            if (target == null)
+            {
+                for (int i = ChildWindow.OpenWindows.Count - 1; i >= 0; i--)
+                {
+                    Console.Out.WriteLine(ChildWindow.OpenWindows[i].GetType().Name + ": " + ChildWindow.OpenWindows[i].Title);
+                }
+            }
+            else if (target is TextBox)
+            {
+                Console.Out.WriteLine(((TextBox)target).Text);
+            }
+            else if (target is ContentControl)
+            {
+                Console.Out.WriteLine(((ContentControl)target).Content);
             }
         }
 
