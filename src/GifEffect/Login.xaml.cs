@@ -65,6 +65,7 @@ namespace GifEffect
             {
                 StreamReader streamReader = new StreamReader(e.Result);
                 string strMessage = streamReader.ReadToEnd();
+                streamReader.Close();
 
                 if (strMessage == "success")
                 {
@@ -97,18 +98,17 @@ namespace GifEffect
         private void WriterUserInfo()
         {
             string strUser = txtUser.Text;
-            string strPass = txtPass.Password;
 
             using (IsolatedStorageFile FileSys = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                using (IsolatedStorageFileStream FileStream = new IsolatedStorageFileStream("Data.txt", FileMode.OpenOrCreate, FileSys))
+                using (IsolatedStorageFileStream FileStream = new IsolatedStorageFileStream("Data.txt", FileMode.Create, FileSys))
                 {
                     using (StreamWriter Loginfo = new StreamWriter(FileStream))
                     {
                         MainPage mainPage = (MainPage)Application.Current.RootVisual;
                         mainPage.strUserName = strUser;
 
-                        string strLine = "UserName:" + strUser + ";Password:" + strPass + ";";
+                        string strLine = "UserName:" + strUser + ";";
                         Loginfo.WriteLine(strLine);
                         Loginfo.Close();
                         FileSys.Dispose();
@@ -231,11 +231,16 @@ namespace GifEffect
         }
         void webSignUp_OpenReadCompleted(object sender, OpenReadCompletedEventArgs e)
         {
+            // A failed request, or an answer other than the three below, shows strError.
+            StackMessageBox.Visibility = Visibility.Visible;
+            MessageBoxEx.Text = (Application.Current as App).strbinding.strError;
+            timer.Start();
 
             if (e.Error == null)
             {
                 StreamReader streamReader = new StreamReader(e.Result);
                 string strMessage = streamReader.ReadToEnd();
+                streamReader.Close();
 
                 if (strMessage == "success")
                 {

@@ -47,9 +47,10 @@ namespace GifEffect
                     canvas.Children.Add(drop);
 
                     double kkk = rand.NextDouble();
-                    canvas.Children[i].RenderTransform = new ScaleTransform { ScaleX = kkk, ScaleY = kkk };
-
-                    (canvas.Children[i] as Drop).RenderTransform = new RotateTransform { Angle = 10 };
+                    TransformGroup transformGroup = new TransformGroup();
+                    transformGroup.Children.Add(new ScaleTransform { ScaleX = kkk, ScaleY = kkk });
+                    transformGroup.Children.Add(new RotateTransform { Angle = 10 });
+                    (canvas.Children[i] as Drop).RenderTransform = transformGroup;
 
                     drop.SetValue(Canvas.LeftProperty, (double)randWidth.Next(0, width));
                     drop.SetValue(Canvas.TopProperty, (double)randHeight.Next(0, height));
@@ -62,9 +63,12 @@ namespace GifEffect
                     double TopValue = (double)canvas.Children[i].GetValue(Canvas.TopProperty);
                     if ((TopValue + Y) >= height)
                     {
+                        Transform transform = canvas.Children[i].RenderTransform;
+                        canvas.Children[i].RenderTransform = null;
                         canvas.Children.RemoveAt(i);
                         Drop drop = new Drop();
-                        canvas.Children.Add(drop);
+                        drop.RenderTransform = transform;
+                        canvas.Children.Insert(i, drop);
                         drop.SetValue(Canvas.LeftProperty, (double)randWidth.Next(0, width));
                         drop.SetValue(Canvas.TopProperty, (double)randHeight.Next(0, 10));
                     }

@@ -104,7 +104,7 @@ namespace gifenc
                 sp.Y =  -1; 
                 SnowPositionList.Add(sp);
 
-                   int iindex = randSize.Next(1, 8);
+                   int iindex = randSize.Next(1, 9);
                    if (iindex == 1)
                    {
                        _wbRomancesmall = resource.getResourceBitmap("Images/1.png");

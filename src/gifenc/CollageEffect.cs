@@ -34,7 +34,7 @@ namespace gifenc
             this._sourceHeight = this._mainpage.OutputHeight;
 
             // Twenty vertical offsets, one per frame, swing above and below 0.28 of the height and
-            // settle there; frame 21 would index past the array.
+            // settle there; later frames keep the last one.
             _springPoint = new double[20];
             _springPoint[0] = -_sourceHeight * 0.75;
             _springPoint[1] = -_sourceHeight * 0.35;
@@ -140,7 +140,7 @@ namespace gifenc
             widebgtmpsour.Render(imagebg, transformGroup);
             widebgtmpsour.Invalidate();
 
-            _time++;
+            _time = Math.Min(_time + 1, _springPoint.Length - 1);
 
             return widebgtmpsour;
         }

@@ -139,9 +139,9 @@ namespace gifenc
             {
                 positon posi = new positon();
                 posi.X = 0;
-                // Starts at the left edge within the bottom 50 rows; Math.Abs keeps the lower
+                // Starts at the left edge within the bottom 50 rows; Math.Max keeps the lower
                 // bound non-negative for images shorter than 50 px.
-                posi.Y = randSnowPointX.Next((Math.Abs(bmp.PixelHeight - 50)), bmp.PixelHeight);
+                posi.Y = randSnowPointX.Next((Math.Max(bmp.PixelHeight - 50, 0)), bmp.PixelHeight);
                 SnowPositionList.Add(posi);
 
                 //	获得花朵显示的图片

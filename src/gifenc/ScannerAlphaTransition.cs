@@ -65,9 +65,9 @@ namespace gifenc
 
             // Clamped so that row indexes stay inside the bitmap.
             int iEndHeight = Convert.ToInt32(_dScannerOffset)+ _iHeightOffset;
-            if (iEndHeight > (h-1))
+            if (iEndHeight > h)
             {
-                iEndHeight = h-1;
+                iEndHeight = h;
             }
 
 
@@ -94,11 +94,11 @@ namespace gifenc
 
             _wbEffect.Invalidate();
 
-            // Advances by the rounded step and stops at h-1. With h=110 it grows by 20 per call.
+            // Advances by the rounded step and stops at h. With h=110 it grows by 20 per call.
             _iHeightOffset += Convert.ToInt32(_dScannerHeight);
-            if (_iHeightOffset > h - 1)
+            if (_iHeightOffset > h)
             {
-                _iHeightOffset = h - 1;
+                _iHeightOffset = h;
             }
         }
 

@@ -66,10 +66,11 @@ namespace gifenc
             matrix[((size - 1) / 2) * size + (size - 1) / 2] = 2;
 
             // Centres advance by the full kernel width, so the painted squares around each centre
-            // tile the image without overlapping.
-            for (int i = 0; i < bmp.PixelWidth; i += size)
+            // tile the image without overlapping; they go on while a square still starts inside the
+            // bitmap, so the last columns and rows are painted too.
+            for (int i = 0; i - nVal < bmp.PixelWidth; i += size)
             {
-                for (int j = 0; j < bmp.PixelHeight; j += size)
+                for (int j = 0; j - nVal < bmp.PixelHeight; j += size)
                 {
                     if (nType == 0)
                     {

@@ -93,7 +93,7 @@ namespace gifenc
             double alpha = _iAlpha / 10;
             for (int h = 0; h < _WbSource.PixelHeight; h++)
             {
-                for (int w = 0; w < _WbSource.PixelWidth - 1; w++)
+                for (int w = 0; w < _WbSource.PixelWidth; w++)
                 {
                     int pixel = h * _WbSource.PixelWidth + w;
 

@@ -277,6 +277,14 @@ namespace GifEffect.Tests
         }
 
         [Fact]
+        public void Pixelated_MosaicCoversTheWholeFrame()
+        {
+            WriteableBitmap mosaic = new SetPixelsClass(Photo.Bitmap()).getCurrentBitmap();
+
+            Assert.All(mosaic.Pixels, c => Assert.Equal(255, (c >> 24) & 255));
+        }
+
+        [Fact]
         public void Swirl_TwistsMoreEachFrame()
         {
             WriteableBitmap[] f = Frames(17);
@@ -430,6 +438,17 @@ namespace GifEffect.Tests
 
             Assert.All(f, frame => Assert.Equal(Photo.Argb(255, 128, 128, 128), At(frame, 0, H - 1)));
             Assert.True(HasWhite(f[9], 0, H));
+        }
+
+        [Fact]
+        public void Collage_RestsAfterTwentyFrames()
+        {
+            CollageEffect effect = new CollageEffect(AppRun.Effect(32).Page);
+            WriteableBitmap photo = Photo.Bitmap();
+
+            WriteableBitmap[] f = Enumerable.Range(0, 22).Select(i => effect.ProcessFrame(photo)).ToArray();
+
+            Assert.Equal(f[19].Pixels, f[21].Pixels);
         }
 
         [Fact]

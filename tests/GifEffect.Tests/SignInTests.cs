@@ -57,12 +57,21 @@ namespace GifEffect.Tests
                 + user + "&password=" + pass + "&email=" + Uri.EscapeDataString(email));
         }
 
-        private static void LoggedInBefore()
+        private static void LoggedInBefore(string dataLine = null)
         {
             using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
-            using (StreamWriter writer = new StreamWriter(store.CreateFile("LoginState.txt")))
             {
-                writer.WriteLine(true.ToString());
+                using (StreamWriter writer = new StreamWriter(store.CreateFile("LoginState.txt")))
+                {
+                    writer.WriteLine(true.ToString());
+                }
+                if (dataLine != null)
+                {
+                    using (StreamWriter writer = new StreamWriter(store.CreateFile("Data.txt")))
+                    {
+                        writer.WriteLine(dataLine);
+                    }
+                }
             }
         }
 
@@ -109,7 +118,7 @@ namespace GifEffect.Tests
             Assert.Equal(run.App.strbinding.strSignupTitle, Dialog().Title);
             Assert.Equal(run.App.strbinding.strSignupSuccess, Part<TextBox>("MessageBoxEx").Text);
             Assert.True(run.App.App_LoginState);
-            Assert.Equal("UserName:" + user + ";Password:pw1;", AppRun.ReadStore("Data.txt").Trim());
+            Assert.Equal("UserName:" + user + ";", AppRun.ReadStore("Data.txt").Trim());
             Assert.Equal("True", AppRun.ReadStore("LoginState.txt").Trim());
             Assert.Equal(user, run.Page.strUserName);
         }
@@ -167,14 +176,14 @@ namespace GifEffect.Tests
             string user = NewName();
             AppRun.Start(OpenDialog + Fields(user, "secret", user + "@mail.example") + "click btnSignUp\nwait 5\n");
             AppRun.ClearStore();
-            LoggedInBefore();
+            LoggedInBefore("UserName:" + user + "-before;Password:old-secret;");
 
             AppRun run = AppRun.Start(OpenDialog + Fields(user, "secret") + "click OKButton\n");
 
             Assert.True(run.App.App_LoginState);
             Assert.Null(Dialog());
             Assert.Equal(user, run.Page.strUserName);
-            Assert.Equal("UserName:" + user + ";Password:secret;", AppRun.ReadStore("Data.txt").Trim());
+            Assert.Equal("UserName:" + user + ";", AppRun.ReadStore("Data.txt").Trim());
             Assert.Equal("True", AppRun.ReadStore("LoginState.txt").Trim());
         }
 
