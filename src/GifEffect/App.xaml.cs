@@ -70,8 +70,8 @@ namespace GifEffect
                 }
                 else if (naCulture.Substring(0, 2) == "hu")
                 {
-                    CultureInfo deCulture = new CultureInfo("hu-hu");
-                    Thread.CurrentThread.CurrentUICulture = deCulture;
+                    CultureInfo huCulture = new CultureInfo("hu-hu");
+                    Thread.CurrentThread.CurrentUICulture = huCulture;
                 }
                 else if (naCulture.Substring(0, 2) == "ru")
                 {

@@ -46,9 +46,9 @@ namespace GifEffect
                     Drop drop = new Drop();
                     canvas.Children.Add(drop);
 
-                    double kkk = rand.NextDouble();
+                    double scale = rand.NextDouble();
                     TransformGroup transformGroup = new TransformGroup();
-                    transformGroup.Children.Add(new ScaleTransform { ScaleX = kkk, ScaleY = kkk });
+                    transformGroup.Children.Add(new ScaleTransform { ScaleX = scale, ScaleY = scale });
                     transformGroup.Children.Add(new RotateTransform { Angle = 10 });
                     (canvas.Children[i] as Drop).RenderTransform = transformGroup;
 

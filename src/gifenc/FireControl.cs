@@ -87,17 +87,16 @@ namespace gifenc
                     int pixel = _fireBitmap.Pixels[index];
                                        
 
-                    // Two shifts drop B and G, leaving the byte that is R in ARGB order, stored
-                    // here as G.
+                    // Two shifts drop B and G, leaving the byte that is R in ARGB order.
                     pixel = pixel >> 8;
 
                     pixel = pixel >> 8;
-                    int G = pixel & 0xFF;
+                    int R = pixel & 0xFF;
                     pixel = pixel >> 8;
 
                     // Red at or above 130 is palette index 33 or higher; darker pixels keep the
                     // background.
-                    if (G >= 130)
+                    if (R >= 130)
                     {
                         bitmapFinaly.Pixels[index] = _fireBitmap.Pixels[index];
                     }

@@ -91,22 +91,20 @@ namespace gifenc
 
                     int Br, Bg, Bb;
 
-                    // The first byte taken is stored as Br, but in the ARGB int it is blue. Since
-                    // the same order is packed back below, channels keep their places.
-                    Br = pixelGray & 0xFF;
+                    Bb = pixelGray & 0xFF;
                     pixelGray = pixelGray >> 8;
                     Bg = pixelGray & 0xFF;
                     pixelGray = pixelGray >> 8;
-                    Bb = pixelGray & 0xFF;
+                    Br = pixelGray & 0xFF;
                     pixelGray = pixelGray >> 8;
 
 
                     int r, g, b;
-                    r = pixelSourse & 0xFF;
+                    b = pixelSourse & 0xFF;
                     pixelSourse = pixelSourse >> 8;
                     g = pixelSourse & 0xFF;
                     pixelSourse = pixelSourse >> 8;
-                    b = pixelSourse & 0xFF;
+                    r = pixelSourse & 0xFF;
                     pixelSourse = pixelSourse >> 8;
 
 
@@ -121,7 +119,7 @@ namespace gifenc
 
                     #endregion
 
-                    int p = tr | tg << 8 | tb << 16 | ta << 24;
+                    int p = tb | tg << 8 | tr << 16 | ta << 24;
 
                     _wbAlpha.Pixels[index] =  p;
 

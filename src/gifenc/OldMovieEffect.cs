@@ -127,10 +127,9 @@ namespace gifenc
                         {
                             iAlpha = 255;
 
-                            int rgb = j * _wbOlgMovie.PixelWidth + i;
+                            int index = j * _wbOlgMovie.PixelWidth + i;
 
-                            int rgb1 = _wbOlgMovieline.Pixels[j * _wbOlgMovieline.PixelWidth + (i - positoin)];
-                            int color = rgb1;
+                            int color = _wbOlgMovieline.Pixels[j * _wbOlgMovieline.PixelWidth + (i - positoin)];
                             int blue = color & 0xFF;
                             color >>= 8;
                             int green = color & 0xFF;
@@ -140,7 +139,7 @@ namespace gifenc
 
                             int finnalColor = blue | (green << 8) | (red << 16) | (iAlpha << 24);
 
-                            _wbOlgMovie.Pixels[rgb] = finnalColor;
+                            _wbOlgMovie.Pixels[index] = finnalColor;
 
                         }
                     }

@@ -91,20 +91,20 @@ namespace gifenc
 
                     int Br, Bg, Bb;
 
-                    Br = pixelGray & 0xFF;
+                    Bb = pixelGray & 0xFF;
                     pixelGray = pixelGray >> 8;
                     Bg = pixelGray & 0xFF;
                     pixelGray = pixelGray >> 8;
-                    Bb = pixelGray & 0xFF;
+                    Br = pixelGray & 0xFF;
                     pixelGray = pixelGray >> 8;
 
 
                     int r, g, b;
-                    r = pixelSourse & 0xFF;
+                    b = pixelSourse & 0xFF;
                     pixelSourse = pixelSourse >> 8;
                     g = pixelSourse & 0xFF;
                     pixelSourse = pixelSourse >> 8;
-                    b = pixelSourse & 0xFF;
+                    r = pixelSourse & 0xFF;
                     pixelSourse = pixelSourse >> 8;
 
 
@@ -120,7 +120,7 @@ namespace gifenc
 
                     #endregion
 
-                    int p = tr | tg << 8 | tb << 16 | ta << 24;
+                    int p = tb | tg << 8 | tr << 16 | ta << 24;
 
                     _wbAlpha.Pixels[index] = p;
 

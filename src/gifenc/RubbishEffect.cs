@@ -113,24 +113,24 @@ namespace gifenc
             for (int i = 0; i < canvas.Children.Count; i++)
             {
                
-                double valueone = Convert.ToDouble(canvas.Children[i].GetValue(Canvas.LeftProperty));
+                double left = Convert.ToDouble(canvas.Children[i].GetValue(Canvas.LeftProperty));
 
-                double valuetwo = Convert.ToDouble(canvas.Children[i].GetValue(Canvas.TopProperty));
+                double top = Convert.ToDouble(canvas.Children[i].GetValue(Canvas.TopProperty));
 
                 if (i % (70 + valuew + 1) >= (70 + valuew + 1) / 2)
                 {
-                    double posvalue = valueone - Convert.ToDouble(rand.Next(3, 5));
+                    double posvalue = left - Convert.ToDouble(rand.Next(3, 5));
 
                     if (posvalue < bmp.PixelWidth / 2)
                     {
-                        canvas.Children[i].SetValue(Canvas.TopProperty, valuetwo + Convert.ToDouble(rand.Next(20, 35)));
+                        canvas.Children[i].SetValue(Canvas.TopProperty, top + Convert.ToDouble(rand.Next(20, 35)));
 
                     }
                     else
                     {
 
                         canvas.Children[i].SetValue(Canvas.LeftProperty, posvalue);
-                        canvas.Children[i].SetValue(Canvas.TopProperty, valuetwo + Convert.ToDouble(rand.Next(14, 28)));
+                        canvas.Children[i].SetValue(Canvas.TopProperty, top + Convert.ToDouble(rand.Next(14, 28)));
 
                     }
 
@@ -139,17 +139,17 @@ namespace gifenc
                 }
                 else
                 {
-                    double posvalue = valueone + Convert.ToDouble(rand.Next(3, 5));
+                    double posvalue = left + Convert.ToDouble(rand.Next(3, 5));
 
                     if (posvalue > bmp.PixelWidth / 2)
                     {
-                        canvas.Children[i].SetValue(Canvas.TopProperty, valuetwo + Convert.ToDouble(rand.Next(20, 35)));
+                        canvas.Children[i].SetValue(Canvas.TopProperty, top + Convert.ToDouble(rand.Next(20, 35)));
 
                     }
                     else
                     {
                         canvas.Children[i].SetValue(Canvas.LeftProperty, posvalue);
-                        canvas.Children[i].SetValue(Canvas.TopProperty, valuetwo + Convert.ToDouble(rand.Next(14, 28)));
+                        canvas.Children[i].SetValue(Canvas.TopProperty, top + Convert.ToDouble(rand.Next(14, 28)));
 
                     }
 
