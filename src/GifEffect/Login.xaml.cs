@@ -45,11 +45,8 @@ namespace GifEffect
         }
         public void Connect(string strUserName, string strUserPassword)
         {
-            string strUser = strUserName;
-            string strPass = strUserPassword;
-
             string strData = string.Format("?username={0}&password={1}",
-                                Uri.EscapeDataString(strUser ?? ""), Uri.EscapeDataString(strPass ?? ""));
+                                Uri.EscapeDataString(strUserName ?? ""), Uri.EscapeDataString(strUserPassword ?? ""));
 
             string strUrl = "http://www.photoshare.example/social-galleries/index.php/login2/" + strData;
 
@@ -122,15 +119,13 @@ namespace GifEffect
         }
         private void WriteLoginState(bool bValue)
         {
-            string strUser = bValue.ToString();
-
             using (IsolatedStorageFile FileSys = IsolatedStorageFile.GetUserStoreForApplication())
             {
                 using (IsolatedStorageFileStream FileStream = new IsolatedStorageFileStream("LoginState.txt", FileMode.OpenOrCreate, FileSys))
                 {
                     using (StreamWriter Loginfo = new StreamWriter(FileStream))
                     {
-                        Loginfo.WriteLine(strUser);
+                        Loginfo.WriteLine(bValue.ToString());
                         Loginfo.Close();
                         FileSys.Dispose();
                     }

@@ -18,8 +18,7 @@ namespace GifEffect
         /// </summary>
         public void setEffect(int iEffectIndex)
         {
-            int i = iEffectIndex;
-            switch (i)
+            switch (iEffectIndex)
             {
                 case 1:
                     effect = new SampleEffect();

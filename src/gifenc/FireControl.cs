@@ -115,8 +115,6 @@ namespace gifenc
             int start = (FIRE_HEIGHT_START * (FIRE_WIDTH - 1)) + (FIRE_WIDTH - 1);
             int stop = ((FIRE_HEIGHT - 1) * (FIRE_WIDTH - 1)) + (FIRE_WIDTH - 1);
 
-            Random rand = new Random();
-
             for (int i = start; i < stop; i++)
             {
                 int intensity = _fireGenerator.FireData[i];

@@ -64,8 +64,7 @@ namespace gifenc
             // draw at its right end fills the gap.
             if (bmp.PixelWidth * 2 + Translate.X < bmp.PixelWidth)
             {
-                var Value = bmp.PixelWidth * 2 + Translate.X;
-                Translate.X = Value;
+                Translate.X = bmp.PixelWidth * 2 + Translate.X;
                 FilterBitmap.Render(img, Translate);
                 FilterBitmap.Invalidate();
             }

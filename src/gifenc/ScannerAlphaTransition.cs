@@ -129,8 +129,7 @@ namespace gifenc
             // Column 0 is always written black.
             if (w == 0)
             {
-                int jj = 0;
-                B2 = jj; R2 = jj; G2 = jj;
+                B2 = 0; R2 = 0; G2 = 0;
             }
 
             int result2 = B2 | (G2 << 8) | (R2 << 16) | (255 << 24);
