@@ -41,8 +41,8 @@ namespace gifenc
             //转换任意的sprite元素
             Image img = new Image();
             img.Source = bmp;
-            img.Width = (double)bmp.PixelWidth;
-            img.Height = (double)bmp.PixelHeight;
+            img.Width = bmp.PixelWidth;
+            img.Height = bmp.PixelHeight;
 
             //模糊处理
             System.Windows.Media.Effects.BlurEffect be = new System.Windows.Media.Effects.BlurEffect();

@@ -148,30 +148,30 @@ namespace gifenc
             {
                 Color Black = new Color();
                 Black.R = (byte)(i * 4);
-                Black.G = (byte)0;
-                Black.B = (byte)0;
-                Black.A = (byte)255;
+                Black.G = 0;
+                Black.B = 0;
+                Black.A = 255;
                 ret[i] = Black;
 
                 Color Red = new Color();
-                Red.R = (byte)255;
+                Red.R = 255;
                 Red.G = (byte)(i * 4);
-                Red.B = (byte)0;
-                Red.A = (byte)255;
+                Red.B = 0;
+                Red.A = 255;
                 ret[i + 64] = Red;
 
                 Color Yellow = new Color();
-                Yellow.R = (byte)255;
-                Yellow.G = (byte)255;
+                Yellow.R = 255;
+                Yellow.G = 255;
                 Yellow.B = (byte)(i * 4);
-                Yellow.A = (byte)255;
+                Yellow.A = 255;
                 ret[i + 128] = Yellow;
 
                 Color White = new Color();
-                White.R = (byte)255;
-                White.G = (byte)255;
-                White.B = (byte)255;
-                White.A = (byte)255;
+                White.R = 255;
+                White.G = 255;
+                White.B = 255;
+                White.A = 255;
                 ret[i + 192] = White;
             }
 

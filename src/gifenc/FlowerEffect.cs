@@ -173,7 +173,7 @@ namespace gifenc
                 
                 // Scales height by the same ratio to keep the aspect, e.g. 100x80 at newWidth 20
                 // gives 20x16.
-                double wx = (double)newWidth / (double)_wbRomancesmall.PixelWidth;
+                double wx = (double)newWidth / _wbRomancesmall.PixelWidth;
                 snowImage.Height = (_wbRomancesmall.PixelHeight * wx);
                 snowImage.Width = (_wbRomancesmall.PixelWidth * wx);
 

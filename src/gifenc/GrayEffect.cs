@@ -111,9 +111,9 @@ namespace gifenc
                     #region 混合后的ARGB
 
                     // Linear blend, e.g. gray 100, source 200, alpha 0.3 gives 130.
-                    int tb = (int)((double)Bb * alpha + (double)b * (1 - alpha));
-                    int tg = (int)((double)Bg * alpha + (double)g * (1 - alpha));
-                    int tr = (int)((double)Br * alpha + (double)r * (1 - alpha));
+                    int tb = (int)(Bb * alpha + b * (1 - alpha));
+                    int tg = (int)(Bg * alpha + g * (1 - alpha));
+                    int tr = (int)(Br * alpha + r * (1 - alpha));
                     // Output alpha is always forced opaque.
                     int ta = 0xFF;
 

@@ -64,8 +64,8 @@ namespace gifenc
         {
             _wbRomance = new WriteableBitmap(bmp.PixelWidth, bmp.PixelHeight);
             image.Source = bmp;
-            image.Width = (double)bmp.PixelWidth;
-            image.Height = (double)bmp.PixelHeight;
+            image.Width = bmp.PixelWidth;
+            image.Height = bmp.PixelHeight;
             _wbRomance.Render(image, null);
             _wbRomance.Invalidate();
 

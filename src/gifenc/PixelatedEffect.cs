@@ -112,9 +112,9 @@ namespace gifenc
 
                     // Same linear blend as GrayEffect, e.g. pixelated 40, source 240, alpha 0.5
                     // gives 140.
-                    int tb = (int)((double)Bb * alpha + (double)b * (1 - alpha));
-                    int tg = (int)((double)Bg * alpha + (double)g * (1 - alpha));
-                    int tr = (int)((double)Br * alpha + (double)r * (1 - alpha));
+                    int tb = (int)(Bb * alpha + b * (1 - alpha));
+                    int tg = (int)(Bg * alpha + g * (1 - alpha));
+                    int tr = (int)(Br * alpha + r * (1 - alpha));
                     // Output alpha is always forced opaque.
                     int ta = 0xFF;
 

@@ -239,8 +239,8 @@ namespace gifenc
         /// </summary>
         void getInitValue(WriteableBitmap bmp)
         {
-            rowWidth = (double)bmp.PixelWidth / (double)_ColumnCount;
-            coloumHeight = (double)bmp.PixelHeight / (double)_RowCount;
+            rowWidth = (double)bmp.PixelWidth / _ColumnCount;
+            coloumHeight = (double)bmp.PixelHeight / _RowCount;
         }
         double rowWidth;
         double coloumHeight;

@@ -68,15 +68,15 @@ namespace gifenc
                 for (int j = 0; j < bmp.PixelHeight; j++)
                 {
                     temp = GetPixel(i, j, bmp);
-                    pixB = (int)(temp & 0x000000FF);
+                    pixB = temp & 0x000000FF;
                     temp >>= 8;
-                    pixG = (int)(temp & 0x000000FF);
+                    pixG = temp & 0x000000FF;
                     temp >>= 8;
-                    pixR = (int)(temp & 0x000000FF);
+                    pixR = temp & 0x000000FF;
                     temp >>= 8;
                     // temp is signed, so A comes out negative when alpha is above 127; shifting it
                     // left by 24 below still restores the same top byte.
-                    int A = (int)(temp);
+                    int A = temp;
 
                     pixR = pixR + r;
                     pixG = pixG + g;
@@ -90,7 +90,7 @@ namespace gifenc
                     if (pixB < 0) pixB = 0;
                     if (pixB > 255) pixB = 255;
 
-                    temp = (int)(pixB | (pixG << 8) | (pixR << 16) | (A << 24));
+                    temp = pixB | (pixG << 8) | (pixR << 16) | (A << 24);
                     SetPixel(i, j, temp, bmp);
                 }
             }
@@ -102,7 +102,7 @@ namespace gifenc
         /// <param name="bmp">BitmapData</param>
         private void SetPixel(int i, int j, int color, WriteableBitmap bmp)
         {
-            _wbColor.Pixels[(int)j * bmp.PixelWidth + (int)i] = color;
+            _wbColor.Pixels[j * bmp.PixelWidth + i] = color;
         }
         /// <param name="i">col x</param>
         /// <param name="j">row y</param>
@@ -112,7 +112,7 @@ namespace gifenc
             int x;
             // Coordinates outside the bitmap fall back to the nearest edge pixel.
             if ((i >= 0) && (i < bmp.PixelWidth))
-                x = (int)(i);
+                x = i;
             else if (i >= bmp.PixelWidth)
                 x = bmp.PixelWidth - 1;
             else
@@ -120,13 +120,13 @@ namespace gifenc
 
             int y;
             if ((j >= 0) && (j < bmp.PixelHeight))
-                y = (int)(j);
+                y = j;
             else if (j >= bmp.PixelHeight)
                 y = bmp.PixelHeight - 1;
             else
                 y = 0;
 
-            int color = bmp.Pixels[(int)y * bmp.PixelWidth + (int)x];
+            int color = bmp.Pixels[y * bmp.PixelWidth + x];
 
             return color;
         }

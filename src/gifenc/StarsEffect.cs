@@ -48,8 +48,8 @@ namespace gifenc
         public override WriteableBitmap ProcessFrame(WriteableBitmap bmp)
         {
             image2.Source = bmp;
-            image2.Width = (double)bmp.PixelWidth;
-            image2.Height = (double)bmp.PixelHeight;
+            image2.Width = bmp.PixelWidth;
+            image2.Height = bmp.PixelHeight;
             _wbCurrent = new WriteableBitmap(bmp.PixelWidth, bmp.PixelHeight);
             _wbCurrent.Render(image2, null);
             _wbCurrent.Invalidate();
